@@ -37,7 +37,7 @@ public class GameTest : IDisposable
         return output.ToString().Split(line).Length - 1;
     }
 
-    public void Dispose()
+    public virtual void Dispose()
     {
         PlayerLoop.Quit();
         Console.SetOut(console);

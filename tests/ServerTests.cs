@@ -1,0 +1,158 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The game-over and sign-in jobs, against the server stand-in started in-process on a free port.
+/// </summary>
+public class ServerTests : GameTest
+{
+    GameServer server;
+    string host;
+
+    public ServerTests()
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        server = new GameServer(port);
+        host = "http://127.0.0.1:" + port + "/";
+    }
+
+    public override void Dispose()
+    {
+        base.Dispose();
+        server.Stop();
+    }
+
+    void OpenGameOver()
+    {
+        scene.Frames(1);
+        scene.hero.Timer_GameOver();
+        scene.Frames(4);
+    }
+
+    string Row(Transform row, params string[] children)
+    {
+        string text = string.Empty;
+        foreach (string child in children)
+            text += (text == string.Empty ? "" : " | ") + (child.Length == 1 ? row.GetChild(child[0] - '0') : row.Find(child)).GetComponent<Text>().text;
+        return text;
+    }
+
+    string LeaderboardRow(int i)
+    {
+        return Row(scene.gameOver.scrollRect_weekly.transform.GetChild(i), "SR.NO", "NAME", "HIGHSCORE", "MONEY");
+    }
+
+    void SignIn(string mobile)
+    {
+        scene.Tap("GameOver_Login");
+        scene.fields["mobile"].text = mobile;
+        scene.Tap("GetOTP");
+        scene.Frames(2);
+        scene.fields["otp"].text = Regex.Match(output.ToString(), "SMS to " + mobile + ": your code is (\\d+)", RegexOptions.RightToLeft).Groups[1].Value;
+        scene.Tap("Register");
+        scene.Frames(4);
+    }
+
+    [Fact]
+    public void GuestGameOverShowsTheLoginButtonAndTheLeaderboardBestFirst()
+    {
+        Launch(host);
+        OpenGameOver();
+        Assert.True(scene.gameOver.login_btn.activeSelf);
+        Assert.Equal(3, scene.gameOver.scrollRect_weekly.transform.childCount);
+        Assert.Equal("#1 | Priya | 142 | Rs. 120", LeaderboardRow(0));
+        Assert.Equal("#2 | Rahul | 96 | Rs. 250", LeaderboardRow(1));
+        Assert.Equal("#3 | Vikram | 58 | Rs. 40", LeaderboardRow(2));
+        Assert.False(scene.gameOver.weekly_My_LeaderBoard.activeSelf);
+        Assert.False(scene.gameOver.loadingScreen.activeSelf);
+    }
+
+    [Fact]
+    public void PhoneSignInChecksTheNumberAndTheCodeThenSendsTheScore()
+    {
+        Launch(host);
+        Modules.scorePlayer = 150;
+        OpenGameOver();
+        LoginManager login = scene.loginManager;
+        scene.Tap("GameOver_Login");
+        Assert.True(login.signup_panel.activeSelf && login.LoginPanel.activeSelf);
+        scene.fields["mobile"].text = "12345";
+        scene.Tap("GetOTP");
+        scene.Frames(2);
+        Assert.Equal("Please enter a valid 10-digit mobile number", scene.errorHandler.ErrorText.text);
+        Assert.False(login.OtpPanel.activeSelf);
+        scene.fields["mobile"].text = "9876543210";
+        scene.Tap("GetOTP");
+        scene.Frames(2);
+        Assert.True(login.OtpPanel.activeSelf);
+        scene.Tap("Register");
+        Assert.Equal("Please Enter OTP", login.otp_mismatch.GetComponent<Text>().text);
+        scene.fields["otp"].text = "1";
+        scene.Tap("Register");
+        scene.Frames(2);
+        Assert.Equal("OTP does not match, please try again.", login.otp_mismatch.GetComponent<Text>().text);
+        Assert.True(login.signup_panel.activeSelf);
+
+        SignIn("9876543210");
+        Assert.Equal(4, PlayerPrefs.GetInt("player_id"));
+        Assert.NotEqual(string.Empty, PlayerPrefs.GetString("login_token"));
+        Assert.False(login.signup_panel.activeSelf);
+        Assert.False(scene.gameOver.login_btn.activeSelf);
+        Assert.Equal("#1 | Player 3210 | 150 | Rs. 0", LeaderboardRow(0));
+        Assert.Equal(4, scene.gameOver.scrollRect_weekly.transform.childCount);
+        Assert.True(scene.gameOver.weekly_My_LeaderBoard.activeSelf);
+        Assert.Equal("#1 | Player 3210 | 150 | Rs. 0", Row(scene.gameOver.weekly_My_LeaderBoard.transform, "0", "2", "3", "4"));
+        Assert.Equal(" Rs. 0", scene.gameOver.user_money.text);
+        Assert.Equal(0, Count("Interstitial ad shown"));
+    }
+
+    [Fact]
+    public void NextLaunchSkipsSignInAndShowsTheInterstitialEverySecondGameOver()
+    {
+        Launch(host);
+        Modules.scorePlayer = 20;
+        OpenGameOver();
+        SignIn("9000000003");
+        Assert.Equal(1, PlayerPrefs.GetInt("count"));
+
+        Launch(host);
+        Modules.scorePlayer = 70;
+        OpenGameOver();
+        Assert.False(scene.gameOver.login_btn.activeSelf);
+        Assert.Equal("#3 | Vikram | 70 | Rs. 40", LeaderboardRow(2));
+        Assert.Equal(" Rs. 40", scene.gameOver.user_money.text);
+        Assert.Equal(1, Count("Interstitial ad shown"));
+        Assert.Equal(0, PlayerPrefs.GetInt("count"));
+    }
+
+    [Fact]
+    public void WithdrawPopupOpensSendsToTheStoreAndCloses()
+    {
+        Launch(host);
+        OpenGameOver();
+        scene.Tap("Withdraw_PopUp");
+        Assert.True(scene.gameOver.withdraw_btn.activeSelf);
+        scene.Tap("Downlaod");
+        Assert.False(scene.gameOver.withdraw_btn.activeSelf);
+        Assert.Contains("Open URL: https://play.google.com/store/apps/details?id=com.branevio.pl_store", output.ToString());
+        scene.Tap("Withdraw_PopUp");
+        scene.Tap("Back");
+        Assert.False(scene.gameOver.withdraw_btn.activeSelf);
+    }
+
+    [Fact]
+    public void ServerDownShowsTheConnectionPopup()
+    {
+        Launch();
+        OpenGameOver();
+        Assert.True(scene.errorHandler.ErrorPopup.activeSelf);
+        Assert.StartsWith("Connection failed", scene.errorHandler.ErrorText.text);
+    }
+}
