@@ -138,10 +138,9 @@ public class FacebookAdsManager : MonoBehaviour
             // detect a later rotation.
             currentScreenOrientation = Screen.orientation;
 
-            // The banner is shown at BOTTOM directly, which leaves currentAdViewPosition at its
-            // default value. Position helpers therefore use that default until SetAdViewPosition
-            // runs.
-            adView.Show(AdPosition.BOTTOM);
+            // The banner is shown at BOTTOM through SetAdViewPosition, so currentAdViewPosition
+            // records where it is.
+            SetAdViewPosition(AdPosition.BOTTOM);
 
             string isAdValid = adView.IsValid() ? "valid" : "invalid";
         };
@@ -168,21 +167,20 @@ public class FacebookAdsManager : MonoBehaviour
         adView.LoadAd();
     }
     /// <summary>
-    /// This re-applies the current position rather than moving the banner. Each case maps to the
-    /// same position it was in.
+    /// Moves the banner on to the next position: TOP to BOTTOM, BOTTOM to CUSTOM, CUSTOM to TOP.
     /// </summary>
     public void ChangePosition()
     {
         switch (currentAdViewPosition)
         {
             case AdPosition.TOP:
-                SetAdViewPosition(AdPosition.TOP);
-                break;
-            case AdPosition.BOTTOM:
                 SetAdViewPosition(AdPosition.BOTTOM);
                 break;
-            case AdPosition.CUSTOM:
+            case AdPosition.BOTTOM:
                 SetAdViewPosition(AdPosition.CUSTOM);
+                break;
+            case AdPosition.CUSTOM:
+                SetAdViewPosition(AdPosition.TOP);
                 break;
         }
     }

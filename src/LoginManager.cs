@@ -269,9 +269,8 @@ public class LoginManager : MonoBehaviour
     }
     public void ResendOTP()
     {
-        // Starts RequestOTP, which also reopens the code panel and sends game_id; RequestResendOTP
-        // is never started here.
-        StartCoroutine(RequestOTP());
+        // Sends a new code to the number kept in GameManager.MOBILE_NO.
+        StartCoroutine(RequestResendOTP());
     }
     IEnumerator RequestResendOTP()
     {
@@ -308,9 +307,8 @@ public class LoginManager : MonoBehaviour
         GameManager.instance.PLAYER_ID = user.user_id;
         GameManager.instance.CLAN_ID = user.clan_id;
         GameManager.instance.PLAYER_NAME = user.name;
-        // Compares with string.Empty, so a pic_url that was never assigned takes this branch and
-        // may overwrite PLAYER_PIC_URL with null.
-        if (user.pic_url != string.Empty)
+        // A player with no profile picture keeps the Facebook picture instead.
+        if (!string.IsNullOrEmpty(user.pic_url))
         {
             GameManager.instance.PLAYER_PIC_URL = user.pic_url;
         }

@@ -31,9 +31,9 @@ public class fb_crick : MonoBehaviour
     public GameObject Panel;
 
     /// <summary>
-    /// This is not Unity's OnDestroy callback, so it runs only when called explicitly.
+    /// Unity's OnDestroy callback: the native ad is disposed when the scene goes.
     /// </summary>
-    public void OnDestroys()
+    public void OnDestroy()
     {
         // Dispose of native ad when the scene is destroyed
         if (nativeAd != null)

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -30,6 +31,11 @@ public class GameTest : IDisposable
     {
         PlayerLoop.Quit();
         return scene = GameScene.Build(host);
+    }
+
+    protected string[] Lines(string start)
+    {
+        return output.ToString().Split(Environment.NewLine).Where(l => l.StartsWith(start)).ToArray();
     }
 
     protected int Count(string line)

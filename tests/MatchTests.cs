@@ -66,13 +66,17 @@ public class MatchTests : GameTest
     }
 
     [Fact]
-    public void BannerShowsAtTheBottomOnLoadAndIsRemoved()
+    public void BannerShowsAtTheBottomMovesOnStaysPutOnRotationAndIsRemoved()
     {
         Launch();
         scene.Frames(1);
-        Assert.Contains("Banner ad shown at BOTTOM", output.ToString());
+        Screen.orientation = ScreenOrientation.LandscapeLeft;
+        scene.Tap("ChangePosition");
+        scene.Tap("ChangePosition");
+        scene.Tap("ChangePosition");
         scene.Tap("RemoveBanner");
-        Assert.Contains("Banner ad removed", output.ToString());
+        Assert.Equal(new[] { "Banner ad shown at BOTTOM", "Banner ad shown at BOTTOM", "Banner ad shown at y 100",
+            "Banner ad shown at TOP", "Banner ad shown at BOTTOM", "Banner ad removed" }, Lines("Banner ad"));
     }
 
     [Fact]
@@ -98,5 +102,7 @@ public class MatchTests : GameTest
         Assert.Equal("Test ad body", scene.nativeAd.body.text);
         Assert.Equal("Sponsored", scene.nativeAd.sponsored.text);
         Assert.Equal("Install", scene.nativeAd.callToActionButton.GetComponentInChildren<Text>().text);
+        PlayerLoop.Quit();
+        Assert.Contains("Native ad removed", output.ToString());
     }
 }

@@ -92,6 +92,10 @@ public class ServerTests : GameTest
         scene.Tap("GetOTP");
         scene.Frames(2);
         Assert.True(login.OtpPanel.activeSelf);
+        scene.fields["mobile"].text = "9999999999";
+        scene.Tap("ResendOTP");
+        Assert.Equal(2, Count("SMS to 9876543210"));
+        Assert.Equal(0, Count("SMS to 9999999999"));
         scene.Tap("Register");
         Assert.Equal("Please Enter OTP", login.otp_mismatch.GetComponent<Text>().text);
         scene.fields["otp"].text = "1";
@@ -111,6 +115,11 @@ public class ServerTests : GameTest
         Assert.Equal("#1 | Player 3210 | 150 | Rs. 0", Row(scene.gameOver.weekly_My_LeaderBoard.transform, "0", "2", "3", "4"));
         Assert.Equal(" Rs. 0", scene.gameOver.user_money.text);
         Assert.Equal(0, Count("Interstitial ad shown"));
+
+        login.ProceedToGame(login.ProcessJson("{\"status\":\"success\",\"error\":\"\",\"row\":[{\"id\":4,\"clan_id\":0,\"name\":\"Player 3210\"," +
+            "\"profile_pic\":null,\"fb_pic_url\":\"https://pics.test/4.png\",\"login_token\":\"t\",\"ref_code\":\"REF4\",\"is_new\":0}]}"));
+        Assert.Equal("https://pics.test/4.png", GameManager.instance.PLAYER_FB_URL);
+        Assert.Equal("https://pics.test/4.png", PlayerPrefs.GetString("fbPic_url"));
     }
 
     [Fact]
