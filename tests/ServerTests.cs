@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
@@ -36,17 +37,15 @@ public class ServerTests : GameTest
         scene.Frames(4);
     }
 
-    string Row(Transform row, params string[] children)
+    static string Texts(params Transform[] parts)
     {
-        string text = string.Empty;
-        foreach (string child in children)
-            text += (text == string.Empty ? "" : " | ") + (child.Length == 1 ? row.GetChild(child[0] - '0') : row.Find(child)).GetComponent<Text>().text;
-        return text;
+        return string.Join(" | ", parts.Select(part => part.GetComponent<Text>().text));
     }
 
     string LeaderboardRow(int i)
     {
-        return Row(scene.gameOver.scrollRect_weekly.transform.GetChild(i), "SR.NO", "NAME", "HIGHSCORE", "MONEY");
+        Transform row = scene.gameOver.scrollRect_weekly.transform.GetChild(i);
+        return Texts(row.Find("SR.NO"), row.Find("NAME"), row.Find("HIGHSCORE"), row.Find("MONEY"));
     }
 
     void SignIn(string mobile)
@@ -112,7 +111,8 @@ public class ServerTests : GameTest
         Assert.Equal("#1 | Player 3210 | 150 | Rs. 0", LeaderboardRow(0));
         Assert.Equal(4, scene.gameOver.scrollRect_weekly.transform.childCount);
         Assert.True(scene.gameOver.weekly_My_LeaderBoard.activeSelf);
-        Assert.Equal("#1 | Player 3210 | 150 | Rs. 0", Row(scene.gameOver.weekly_My_LeaderBoard.transform, "0", "2", "3", "4"));
+        Transform myRow = scene.gameOver.weekly_My_LeaderBoard.transform;
+        Assert.Equal("#1 | Player 3210 | 150 | Rs. 0", Texts(myRow.GetChild(0), myRow.GetChild(2), myRow.GetChild(3), myRow.GetChild(4)));
         Assert.Equal(" Rs. 0", scene.gameOver.user_money.text);
         Assert.Equal(0, Count("Interstitial ad shown"));
 
