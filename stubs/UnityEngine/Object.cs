@@ -40,7 +40,7 @@ namespace UnityEngine
 
     public class GameObject : Object
     {
-        List<Component> components = new List<Component>();
+        internal List<Component> components = new List<Component>();
         public Transform transform;
         public bool activeSelf { get; private set; } = true;
 
@@ -95,8 +95,6 @@ namespace UnityEngine
                 found = transform.GetChild(i).gameObject.GetComponentInChildren<T>();
             return found;
         }
-
-        internal IEnumerable<Component> Components { get { return components; } }
 
         internal GameObject Copy()
         {

@@ -96,7 +96,7 @@ namespace UnityEngine
             if (go.destroyed)
                 return;
             go.destroyed = true;
-            foreach (Component component in go.Components)
+            foreach (Component component in go.components)
             {
                 component.destroyed = true;
                 MonoBehaviour b = component as MonoBehaviour;
