@@ -197,14 +197,14 @@ public class LoginManager : MonoBehaviour
             Debug.Log("w " + w.downloadHandler.text);
             if (w.isNetworkError || w.isHttpError)
             {
+                LoadingPanel.SetActive(false);
                 errorHandler.ConnectionStatus();
             }
             else
             {
 
                 User user = ProcessJson(w.downloadHandler.text);
-                // Every status sets LoadingPanel off in its own branch; on a network or HTTP error
-                // nothing hides it.
+                // Every status, like a network or HTTP error, sets LoadingPanel off in its own branch.
                 if (user.status == 1)
                 {
                     LoadingPanel.SetActive(false);

@@ -163,5 +163,10 @@ public class ServerTests : GameTest
         OpenGameOver();
         Assert.True(scene.errorHandler.ErrorPopup.activeSelf);
         Assert.StartsWith("Connection failed", scene.errorHandler.ErrorText.text);
+        scene.Tap("GameOver_Login");
+        scene.fields["otp"].text = "4821";
+        scene.Tap("Register");
+        scene.Frames(2);
+        Assert.False(scene.loginManager.LoadingPanel.activeSelf);
     }
 }
