@@ -412,18 +412,18 @@ public class GameOver : MonoBehaviour
     }
     public void Downlaod() {
 
-            withdraw_btn.gameObject.SetActive(false);
+            withdraw_btn.SetActive(false);
             Application.OpenURL("https://play.google.com/store/apps/details?id=com.branevio.pl_store");
         
     }
     public void Withdraw_PopUp() {
 
-        withdraw_btn.gameObject.SetActive(true);
+        withdraw_btn.SetActive(true);
 
     }
     public void Back() {
 
-        withdraw_btn.gameObject.SetActive(false);
+        withdraw_btn.SetActive(false);
     }
     public void UnActive_Policy() {
     }

@@ -27,7 +27,7 @@ public class Game_Play : MonoBehaviour
         {
             Play_Timer = 90;
             Curr_Timer = 90;
-            ((Component)PLAY_TIMER_TXT).gameObject.SetActive(true);
+            PLAY_TIMER_TXT.gameObject.SetActive(true);
         }
         if (Modules.statusGame == StatusGame.play)
         {

@@ -337,6 +337,6 @@ public class LoginManager : MonoBehaviour
     }
     public void Close()
     {
-        submit_otp.gameObject.SetActive(false);
+        submit_otp.SetActive(false);
     }
 }

@@ -94,7 +94,7 @@ public class fb_crick : MonoBehaviour
         {
             // The panel becomes visible only here. If the media never downloads, it stays hidden
             // even though the text is already filled.
-            Panel.gameObject.SetActive(true);
+            Panel.SetActive(true);
             Debug.Log("Native ad media downloaded");
         };
 

@@ -51,8 +51,6 @@ namespace UnityEngine
             transform.gameObject = this;
         }
 
-        public GameObject gameObject { get { return this; } }
-
         internal bool activeInHierarchy
         {
             get { return activeSelf && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
