@@ -46,7 +46,6 @@ public class FacebookAdsManager : MonoBehaviour
             // This resets the close flag so the activity-destroyed callback can tell whether this
             // particular ad was dismissed normally.
             didClose = false;
-            string isAdValid = interstitialAd.IsValid() ? "valid" : "invalid";
         };
 
         // Callback when Interstitial ad failed to load
@@ -141,8 +140,6 @@ public class FacebookAdsManager : MonoBehaviour
             // The banner is shown at BOTTOM through SetAdViewPosition, so currentAdViewPosition
             // records where it is.
             SetAdViewPosition(AdPosition.BOTTOM);
-
-            string isAdValid = adView.IsValid() ? "valid" : "invalid";
         };
 
         // Callback to notify when the ad failed to load

@@ -76,12 +76,7 @@ public class GameOver : MonoBehaviour
         form = new WWWForm();
         form.AddField("game_id", GameManager.instance.GAME_ID);
 
-        string host = string.Empty;
-
-        host = GameManager.instance.main_host + "get_leaderboard";
-
-
-        using (UnityWebRequest w = UnityWebRequest.Post(host, form))
+        using (UnityWebRequest w = UnityWebRequest.Post(GameManager.instance.main_host + "get_leaderboard", form))
         {
 
             yield return w.SendWebRequest();
@@ -191,9 +186,8 @@ public class GameOver : MonoBehaviour
         count = PlayerPrefs.GetInt("count", 0);
         count++;
         PlayerPrefs.SetInt("count", count);
-        int Count = PlayerPrefs.GetInt("count");
         Debug.Log("errrrrrrrrrrrrrrrrrrrrrrr" + PlayerPrefs.GetInt("count"));
-        if (Count>= 2)
+        if (count >= 2)
         {
             FacebookAdsManager.ShowInterstitial();
             Debug.Log("fb_called");
@@ -228,11 +222,7 @@ public class GameOver : MonoBehaviour
         form.AddField("player_id", GameManager.instance.PLAYER_ID);
         form.AddField("login_token", GameManager.instance.LOGIN_TOKEN);
 
-        string host = string.Empty;
-
-        host = GameManager.instance.main_host + "get_profile";
-
-        using (UnityWebRequest w = UnityWebRequest.Post(host, form))
+        using (UnityWebRequest w = UnityWebRequest.Post(GameManager.instance.main_host + "get_profile", form))
         {
 
             yield return w.SendWebRequest();
@@ -280,14 +270,9 @@ public class GameOver : MonoBehaviour
         form.AddField("score", score);
         form.AddField("game_id", GameManager.instance.GAME_ID);
       
-        string host = string.Empty;
-
         // leaderboard_url must already be set by GameOver_Start. The insert_score response carries
         // the leaderboard that is rendered next.
-        host = GameManager.instance.main_host + leaderboard_url;
-       
-
-        using (UnityWebRequest w = UnityWebRequest.Post(host, form))
+        using (UnityWebRequest w = UnityWebRequest.Post(GameManager.instance.main_host + leaderboard_url, form))
         {
             
             yield return w.SendWebRequest();
@@ -406,8 +391,7 @@ public class GameOver : MonoBehaviour
         else
         {
             // Show Results
-            Texture2D s = ((DownloadHandlerTexture)www.downloadHandler).texture;
-            img.texture = s;
+            img.texture = ((DownloadHandlerTexture)www.downloadHandler).texture;
         }
     }
     public void Downlaod() {

@@ -23,7 +23,6 @@ namespace AudienceNetwork
         public Action<string> AdViewDidFailWithError;
         public Action AdViewWillLogImpression;
         public Action AdViewDidClick;
-        bool valid;
 
         public AdView(string placementId, AdSize size)
         {
@@ -40,13 +39,7 @@ namespace AudienceNetwork
 
         public void LoadAd()
         {
-            valid = true;
             AdViewDidLoad();
-        }
-
-        public bool IsValid()
-        {
-            return valid;
         }
 
         public void Show(AdPosition position)
@@ -61,7 +54,6 @@ namespace AudienceNetwork
 
         public void Dispose()
         {
-            valid = false;
             Debug.Log("Banner ad removed");
         }
     }
@@ -74,7 +66,6 @@ namespace AudienceNetwork
         public Action InterstitialAdDidClick;
         public Action InterstitialAdDidClose;
         public Action interstitialAdActivityDestroyed;
-        bool valid;
 
         public InterstitialAd(string placementId)
         {
@@ -86,13 +77,7 @@ namespace AudienceNetwork
 
         public void LoadAd()
         {
-            valid = true;
             InterstitialAdDidLoad();
-        }
-
-        public bool IsValid()
-        {
-            return valid;
         }
 
         /// <summary>
@@ -107,7 +92,6 @@ namespace AudienceNetwork
 
         public void Dispose()
         {
-            valid = false;
             Debug.Log("Interstitial ad removed");
         }
     }
