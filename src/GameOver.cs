@@ -200,7 +200,7 @@ public class GameOver : MonoBehaviour
         // The score submission and the profile fetch run concurrently. Each one hides or updates
         // its own UI when it finishes.
         StartCoroutine(RequestLeaderBoard((int)Modules.scorePlayer));
-        StartCoroutine(RequestLeaderBoards());
+        StartCoroutine(RequestProfile());
         loadingScreen.SetActive(true);
         loadingImage.SetActive(true);
 
@@ -216,7 +216,7 @@ public class GameOver : MonoBehaviour
 
     }
 
-    IEnumerator RequestLeaderBoards() {
+    IEnumerator RequestProfile() {
 
         form = new WWWForm();
         form.AddField("player_id", GameManager.instance.PLAYER_ID);
